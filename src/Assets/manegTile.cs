@@ -86,7 +86,7 @@ public class manegTile : MonoBehaviour {
         var  vertices = mesh.vertices;
         var colors = new Color32[vertices.Length];
 
-        var f = Mathf.Tan(playerScript.Inctance.score * 0.2f);
+        var f = Mathf.Tan(PlayerS.Inctance.scoree * 0.2f);
 
         for(var i=0;i < vertices.Length; i++){
         colors[i] = Lerp5(groupColor[0], groupColor[1], groupColor[2], groupColor[3], groupColor[4],groupColor[5], f);

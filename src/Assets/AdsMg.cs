@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public class AdsMg : MonoBehaviour {
+
+    public static void CheckAds() {
+        if (Advertisement.IsReady()) {
+            Advertisement.Show();
+        }
+    }
+}
