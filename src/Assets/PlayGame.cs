@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlayGmae : MonoBehaviour {
+public class PlayGame : MonoBehaviour {
 
     public void playLeve() {
         Application.LoadLevel("Game 1");
