@@ -50,7 +50,9 @@ public class MTile : MonoBehaviour {
     public int timeCount;
 
     void Update() {
-        
+        for(; i < 10 + PlayerS.Inctance.scoree; i++){
+            spawnTile();
+        }
     }
 
     public void spawnTile() {

@@ -7,6 +7,7 @@ public class manegTile : MonoBehaviour {
     public GameObject[] tile;
     public Color32[] groupColor = new Color32[6];
     int randomIndx;
+    int tileCount = 10;
     static manegTile inctance;
  
     public static manegTile Inctance
@@ -40,6 +41,10 @@ public class manegTile : MonoBehaviour {
             i += 2;
 
             Debug.Log(Time.deltaTime);
+        }
+
+        for(; tileCount < 10 + PlayerS.Inctance.scoree; tileCount++){
+            spawnTile();
         }
 
     }
