@@ -102,7 +102,6 @@ public static class Host {
         p.audioToutch = new AudioClip("audioToutch");
         p.flashBtn = Make("flashBtn", null).AddComponent<Button>();
         p.flashBtn.gameObject.SetActive(false);
-        p.speedBut = Make("speedBut", null);
 
         var sound = Make("SoundManege", null).AddComponent<SoundManege>();
         sound.soundPlayer = p.soundPlayer;
