@@ -158,6 +158,7 @@ public class JobTests {
         var p = Load("Game 1", best: 200, coins: 50);
         Host.Click("startRiseSpeedB");
         Assert.Equal(("10", "-40"), (p.textCoinScore.text, p.speedCoin.text));
+        Assert.Equal(10, PlayerPrefs.GetInt("Coin Score", 0));
         Assert.True(p.speedCoin.gameObject.activeSelf);
         Assert.NotNull(Find("ps[1](Clone)"));
         Host.Wait(1.3f);
@@ -189,6 +190,7 @@ public class JobTests {
         Host.Click("flash");
         Assert.Equal(z + 6, p.transform.position.z);
         Assert.Equal("1", p.textCoinScore.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("Coin Score", 0));
         Assert.True(p.flashCoin.gameObject.activeSelf);
         Assert.NotNull(Find("ps[4](Clone)"));
         Assert.False(p.flashBtn.gameObject.activeSelf);
@@ -285,7 +287,7 @@ public class JobTests {
         Assert.All(tiles, t => Assert.All(t.transform.GetChild(0).GetComponent<MeshFilter>().mesh.colors32, c => Assert.Equal(zigzag.groupColor[0], c)));
         Host.Hit("Test");
         Assert.Equal(11, Tiles().Length);
-        Assert.Equal(zigzag.groupColor[1], Tiles()[10].transform.GetChild(0).GetComponent<MeshFilter>().mesh.colors32[0]);
+        Assert.Equal(Color32.Lerp(zigzag.groupColor[1], zigzag.groupColor[2], Mathf.Tan(0.2f) / 0.25f), Tiles()[10].transform.GetChild(0).GetComponent<MeshFilter>().mesh.colors32[0]);
         Host.Click("restartLeve");
         Assert.False(zigzag);
         Assert.Equal(3, Application.loadedLevel);

@@ -331,6 +331,7 @@ public class PlayerS : MonoBehaviour
         setSpeedFire = false;
 
         coinScore -= countOfPay;
+        PlayerPrefs.SetInt("Coin Score", coinScore);
 
         StartCoroutine(puySpeed());
 
@@ -447,6 +448,7 @@ public class PlayerS : MonoBehaviour
 
     public void flash() {
         coinScore -= 7;
+        PlayerPrefs.SetInt("Coin Score", coinScore);
 
         StartCoroutine(puyFlash());
         textCoinScore.text = coinScore.ToString();

@@ -76,13 +76,13 @@ public class manegTile : MonoBehaviour {
         if(t < 1e-12f){
             return Color32.Lerp(a, b, (t - 0.1f) / 0.1f);
         }else if(t < 0.25f) {
-            return Color32.Lerp(b, c, (t - 0.25f) / 0.25f);
+            return Color32.Lerp(b, c, t / 0.25f);
         } else if (t < 0.4f){
-            return Color32.Lerp(c, d, (t - 0.4f) / 0.4f);
+            return Color32.Lerp(c, d, (t - 0.25f) / 0.15f);
         }else if( t < 0.6f){
-            return Color32.Lerp(d, e, (t - 0.6f) / 0.6f);
+            return Color32.Lerp(d, e, (t - 0.4f) / 0.2f);
         }else{
-            return Color32.Lerp(e, f, (t - 0.8f) / 0.8f);
+            return Color32.Lerp(e, f, (t - 0.6f) / 0.2f);
         }
     }
 
