@@ -20,7 +20,7 @@ public class JobTests {
         PlayerPrefs.SetInt("Best Score", best);
         PlayerPrefs.SetInt("Coin Score", coins);
         Host.Load(level);
-        return PlayerS.Inctance;
+        return PlayerS.Instance;
     }
 
     static string Log(Action action) {
@@ -267,7 +267,7 @@ public class JobTests {
         foreach (var (score, kinds) in new[] { (70, 3), (71, 4), (91, 5), (151, 8), (301, 9) }) {
             p.scoree = score;
             var before = Tiles().Length;
-            for (int i = 0; i < 100; i++) MTile.Inctance.spawnTile();
+            for (int i = 0; i < 100; i++) MTile.Instance.spawnTile();
             Assert.Equal(kinds, Tiles().Skip(before).Select(t => t.name).Distinct().Count());
         }
         var names = Tiles().Select(t => t.name).ToArray();
@@ -277,7 +277,7 @@ public class JobTests {
     [Fact]
     public void ZigzagAttachesColouredTilesGrowsWithTheScoreAndRestarts() {
         Load("Zigzag");
-        var zigzag = manegTile.Inctance;
+        var zigzag = manegTile.Instance;
         var tiles = Tiles();
         Assert.Equal(10, tiles.Length);
         for (int i = 1; i < 10; i++) {

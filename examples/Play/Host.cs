@@ -40,17 +40,17 @@ public static class Host {
     public static GameObject Hit(string tag) {
         var other = Engine.objects.Find(o => o.tag == tag && o.activeInHierarchy);
         if (other == null) {
-            other = Make(tag, null, PlayerS.Inctance.transform.position);
+            other = Make(tag, null, PlayerS.Instance.transform.position);
             other.tag = tag;
             Object.Destroy(other);
         }
-        PlayerS.Inctance.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>() ?? other.AddComponent<Collider>());
+        PlayerS.Instance.gameObject.SendMessage("OnTriggerEnter", other.GetComponent<Collider>() ?? other.AddComponent<Collider>());
         Engine.Frame(frame);
         return other;
     }
 
     public static void Fall() {
-        var player = PlayerS.Inctance.transform;
+        var player = PlayerS.Instance.transform;
         player.position = new Vector3(player.position.x, 2, player.position.z);
         Engine.Frame(frame);
     }

@@ -19,8 +19,8 @@ while ((line = Console.ReadLine()) != null) {
         case "wait" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds): Host.Wait(seconds); break;
         case "press": Host.Press(); break;
         case "release": Host.Release(); break;
-        case "hit" when arg != "" && PlayerS.Inctance: Host.Hit(arg); break;
-        case "fall" when PlayerS.Inctance: Host.Fall(); break;
+        case "hit" when arg != "" && PlayerS.Instance: Host.Hit(arg); break;
+        case "fall" when PlayerS.Instance: Host.Fall(); break;
         case "click" when Host.Click(arg): break;
         case "show":
             foreach (var o in Engine.objects.ToArray()) {

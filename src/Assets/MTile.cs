@@ -8,21 +8,21 @@ public class MTile : MonoBehaviour {
     public GameObject[] tile = new GameObject[9];
     int randomIndx;
     int num;
-    static MTile inctance;
+    static MTile instance;
     public int number = 3;
     public GameObject start;
     public GameObject gamePLay;
     int i;
 
-    public static MTile Inctance
+    public static MTile Instance
     {
         get
         {
-            if (inctance == null)
+            if (instance == null)
             {
-                inctance = FindObjectOfType<MTile>();
+                instance = FindObjectOfType<MTile>();
             }
-            return inctance;
+            return instance;
         }
     }
 
@@ -50,7 +50,7 @@ public class MTile : MonoBehaviour {
     public int timeCount;
 
     void Update() {
-        for(; i < 10 + PlayerS.Inctance.scoree; i++){
+        for(; i < 10 + PlayerS.Instance.scoree; i++){
             spawnTile();
         }
     }
@@ -59,13 +59,13 @@ public class MTile : MonoBehaviour {
         //spawn
 
         
-        if (PlayerS.Inctance.scoree > 300){
+        if (PlayerS.Instance.scoree > 300){
             number = 9;
-        }else if (PlayerS.Inctance.scoree > 150){
+        }else if (PlayerS.Instance.scoree > 150){
             number = 8;
-        }else if (PlayerS.Inctance.scoree > 90){
+        }else if (PlayerS.Instance.scoree > 90){
             number = 5;
-        }else if (PlayerS.Inctance.scoree > 70){
+        }else if (PlayerS.Instance.scoree > 70){
             number = 4;
         }else{
             number = 3;

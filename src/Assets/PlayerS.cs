@@ -30,17 +30,17 @@ public class PlayerS : MonoBehaviour
     public Text textCoinScore;
 
     //sington
-    static PlayerS inctance;
+    static PlayerS instance;
 
-    public static PlayerS Inctance
+    public static PlayerS Instance
     {
         get
         {
-            if (inctance == null)
+            if (instance == null)
             {
-                inctance = FindObjectOfType<PlayerS>();
+                instance = FindObjectOfType<PlayerS>();
             }
-            return inctance;
+            return instance;
         }
     }
 

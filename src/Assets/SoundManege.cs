@@ -25,11 +25,11 @@ public class SoundManege : MonoBehaviour {
             soundOffB.gameObject.SetActive(false);
             soundOnB.gameObject.SetActive(true);
 
-            PlayerS.Inctance.c = true;           
+            PlayerS.Instance.c = true;           
         }
         else
         {
-            PlayerS.Inctance.c = false;
+            PlayerS.Instance.c = false;
 
             soundOnB.gameObject.SetActive(false);
             soundOffB.gameObject.SetActive(true);

@@ -8,17 +8,17 @@ public class manegTile : MonoBehaviour {
     public Color32[] groupColor = new Color32[6];
     int randomIndx;
     int tileCount = 10;
-    static manegTile inctance;
+    static manegTile instance;
  
-    public static manegTile Inctance
+    public static manegTile Instance
     {
         get
         {
-            if (inctance == null)
+            if (instance == null)
             {
-                inctance = FindObjectOfType<manegTile>();
+                instance = FindObjectOfType<manegTile>();
             }
-            return inctance;
+            return instance;
         }
     }
 
@@ -43,7 +43,7 @@ public class manegTile : MonoBehaviour {
             Debug.Log(Time.deltaTime);
         }
 
-        for(; tileCount < 10 + PlayerS.Inctance.scoree; tileCount++){
+        for(; tileCount < 10 + PlayerS.Instance.scoree; tileCount++){
             spawnTile();
         }
 
@@ -91,7 +91,7 @@ public class manegTile : MonoBehaviour {
         var  vertices = mesh.vertices;
         var colors = new Color32[vertices.Length];
 
-        var f = Mathf.Tan(PlayerS.Inctance.scoree * 0.2f);
+        var f = Mathf.Tan(PlayerS.Instance.scoree * 0.2f);
 
         for(var i=0;i < vertices.Length; i++){
         colors[i] = Lerp5(groupColor[0], groupColor[1], groupColor[2], groupColor[3], groupColor[4],groupColor[5], f);
