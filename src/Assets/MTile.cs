@@ -77,7 +77,7 @@ public class MTile : MonoBehaviour {
 
 
         if (randomIndx != num){
-            curentTile = (GameObject)Instantiate(tile[randomIndx], curentTile.transform.GetChild(0).position, Quaternion.identity);
+            curentTile = Instantiate(tile[randomIndx], curentTile.transform.GetChild(0).position, Quaternion.identity);
             curentTile.transform.position = new Vector3(0, 0, curentTile.transform.position.z);
             num = randomIndx;
         }else{

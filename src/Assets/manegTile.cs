@@ -60,7 +60,7 @@ public class manegTile : MonoBehaviour {
 
         randomIndx = Random.Range(0, 2);
         
-        curentTile = (GameObject)Instantiate(tile[randomIndx], curentTile.transform.GetChild(0).transform.GetChild(randomIndx).position, Quaternion.identity);
+        curentTile = Instantiate(tile[randomIndx], curentTile.transform.GetChild(0).transform.GetChild(randomIndx).position, Quaternion.identity);
 
         meshColor(curentTile.transform.GetChild(0).GetComponent<MeshFilter>().mesh);
         
