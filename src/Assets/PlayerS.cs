@@ -58,7 +58,7 @@ public class PlayerS : MonoBehaviour
     //sound for lose player
     public AudioSource audioLose;
     public AudioClip audioToutch;
-    bool b = true;
+    bool canTap = true;
     public bool c =true;
     public GameObject audioBack1;
     public GameObject audioBack2;
@@ -71,7 +71,7 @@ public class PlayerS : MonoBehaviour
 
     public GameObject soundPlayer;
 
-    int flasVar = 150;
+    int flashScore = 150;
 
     //Speed
     public GameObject speedBut;
@@ -152,7 +152,7 @@ public class PlayerS : MonoBehaviour
             speedBut.gameObject.SetActive(false);
         }
 
-        if (scoree > flasVar && coinScore > 7){
+        if (scoree > flashScore && coinScore > 7){
             if (flashSound) {
                 transform.GetChild(3).gameObject.SetActive(false);
                 flashSound = false;
@@ -161,16 +161,16 @@ public class PlayerS : MonoBehaviour
                 transform.GetChild(2).gameObject.SetActive(true);
 
             if ((scoree) < 180) {
-                flasVar += 17;
+                flashScore += 17;
             } else if ((scoree) < 200) {
-                flasVar += 20;
+                flashScore += 20;
             }
         }
  
 
         lost();
 
-        if (b && a) {
+        if (canTap && a) {
             //Mobile input
             if (Input.GetMouseButtonDown(0)) // 0 is first finger 1 is second finger etc.
             {
@@ -333,7 +333,7 @@ public class PlayerS : MonoBehaviour
         coinScore -= countOfPay;
         PlayerPrefs.SetInt("Coin Score", coinScore);
 
-        StartCoroutine(puySpeed());
+        StartCoroutine(paySpeed());
 
         textCoinScore.text = coinScore.ToString();
 
@@ -344,7 +344,7 @@ public class PlayerS : MonoBehaviour
     }
 
     IEnumerator riseSpeed() {
-        b = false;
+        canTap = false;
         setSpeedFire = false;
 
         speed = maxSpeed + 3;
@@ -356,17 +356,17 @@ public class PlayerS : MonoBehaviour
         speed = maxSpeed;
         setSpeedFire = true;
         yield return new WaitForSeconds(0.5f);
-        b=true;
+        canTap=true;
         yield return new WaitForSeconds(0.8f);
         GetComponent<Rigidbody>().isKinematic = false;
         yield return new WaitForSeconds(1.3f);
         transform.GetChild(5).gameObject.SetActive(false);
 
-        b = true;
+        canTap = true;
     }
 
     IEnumerator riseSpeedFire() {
-        b = false;
+        canTap = false;
         setSpeed = false;
 
         speed = maxSpeed + 3;
@@ -381,7 +381,7 @@ public class PlayerS : MonoBehaviour
         transform.GetChild(9).gameObject.SetActive(true);
         speed = maxSpeed;
         yield return new WaitForSeconds(0.5f);
-        b = true;
+        canTap = true;
         yield return new WaitForSeconds(1);
         transform.GetChild(6).gameObject.SetActive(true);
         transform.GetChild(7).gameObject.SetActive(false);
@@ -401,7 +401,7 @@ public class PlayerS : MonoBehaviour
     }
 
     IEnumerator startRiseSpeed() {
-        b = false;
+        canTap = false;
 
         speed = maxSpeed + 7;
         GetComponent<Rigidbody>().isKinematic = true;
@@ -410,7 +410,7 @@ public class PlayerS : MonoBehaviour
         transform.GetChild(4).gameObject.SetActive(false);
         transform.GetChild(5).gameObject.SetActive(true);
         speed = maxSpeed;
-        b = true;
+        canTap = true;
         setSpeedFire = false;
         setSpeed = false;
         yield return new WaitForSeconds(0.8f);
@@ -420,7 +420,7 @@ public class PlayerS : MonoBehaviour
         GetComponent<Rigidbody>().isKinematic = false;   
     }
 
-    IEnumerator puySpeed() {
+    IEnumerator paySpeed() {
 
         speedCoin.text = "-" + countOfPay.ToString();
         speedCoin.gameObject.SetActive(true);
@@ -450,7 +450,7 @@ public class PlayerS : MonoBehaviour
         coinScore -= 7;
         PlayerPrefs.SetInt("Coin Score", coinScore);
 
-        StartCoroutine(puyFlash());
+        StartCoroutine(payFlash());
         textCoinScore.text = coinScore.ToString();
 
         transform.position = new Vector3(transform.position.x,transform.position.y,transform.position.z + 6f);
@@ -461,7 +461,7 @@ public class PlayerS : MonoBehaviour
         flashSound = true;
     }
 
-    IEnumerator puyFlash()
+    IEnumerator payFlash()
     {
         flashCoin.gameObject.SetActive(true);
         yield return new WaitForSeconds(1.3f);
