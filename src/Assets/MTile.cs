@@ -7,12 +7,12 @@ public class MTile : MonoBehaviour {
     public GameObject curentTile;
     public GameObject[] tile = new GameObject[9];
     int randomIndx;
-    int num;
+    int lastIndex;
     static MTile instance;
     public int number = 3;
     public GameObject start;
     public GameObject gamePLay;
-    int i;
+    int tileCount;
 
     public static MTile Instance
     {
@@ -29,7 +29,7 @@ public class MTile : MonoBehaviour {
     void Start()
     {
 
-        for(i = 0;i < 10; i++){
+        for(tileCount = 0;tileCount < 10; tileCount++){
             try {
                 spawnTile();
             }
@@ -50,7 +50,7 @@ public class MTile : MonoBehaviour {
     public int timeCount;
 
     void Update() {
-        for(; i < 10 + PlayerS.Instance.scoree; i++){
+        for(; tileCount < 10 + PlayerS.Instance.scoree; tileCount++){
             spawnTile();
         }
     }
@@ -76,12 +76,12 @@ public class MTile : MonoBehaviour {
         randomIndx = Random.Range(0, number);
 
 
-        if (randomIndx != num){
+        if (randomIndx != lastIndex){
             curentTile = Instantiate(tile[randomIndx], curentTile.transform.GetChild(0).position, Quaternion.identity);
             curentTile.transform.position = new Vector3(0, 0, curentTile.transform.position.z);
-            num = randomIndx;
+            lastIndex = randomIndx;
         }else{
-            i--;
+            tileCount--;
         }
 
 
