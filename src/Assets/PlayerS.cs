@@ -160,9 +160,9 @@ public class PlayerS : MonoBehaviour
                 flashBtn.gameObject.SetActive(true);
                 transform.GetChild(2).gameObject.SetActive(true);
 
-            if ((scoree) < 180) {
+            if (scoree < 180) {
                 flashScore += 17;
-            } else if ((scoree) < 200) {
+            } else if (scoree < 200) {
                 flashScore += 20;
             }
         }
@@ -189,9 +189,7 @@ public class PlayerS : MonoBehaviour
         }
 
         //speed
-        float moverr = speed * Time.deltaTime;
-
-        transform.Translate(Vector3.forward * moverr);
+        transform.Translate(Vector3.forward * speed * Time.deltaTime);
 
     }
 
@@ -406,7 +404,7 @@ public class PlayerS : MonoBehaviour
         speed = maxSpeed + 7;
         GetComponent<Rigidbody>().isKinematic = true;
         transform.GetChild(4).gameObject.SetActive(true);
-        yield return new WaitForSeconds((bestScore/45));
+        yield return new WaitForSeconds(bestScore/45);
         transform.GetChild(4).gameObject.SetActive(false);
         transform.GetChild(5).gameObject.SetActive(true);
         speed = maxSpeed;
